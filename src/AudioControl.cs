@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class AudioControl : MonoBehaviour
+{
+    public AudioClip booClip;
+    public AudioClip thatsWhatSheSaidCilp;
+
+    public AudioSource effectSource;
+    void Awake()
+    {
+        // Registers this instance in the static registry so Player can play sounds without a scene
+        // reference.
+        The.audioControl = this;
+    }
+    public void PlayWin()
+    {
+        effectSource.PlayOneShot(thatsWhatSheSaidCilp);
+    }
+    public void PlayBoo()
+    {
+        effectSource.PlayOneShot(booClip);
+    }
+}
