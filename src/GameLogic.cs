@@ -115,6 +115,8 @@ public class GameLogic : MonoBehaviour
         // reload.
         GameLogic.roundsPlayed = 0;
         GameLogic.pervConvos = new List<Conversation>();
+        // A reset during the finger-guns freeze ends its coroutine, so the freeze is lifted here.
+        Time.timeScale = 1;
         PlayerPrefs.DeleteAll();
         SceneManager.LoadScene(0);
     }
