@@ -47,7 +47,7 @@ public static class Program
 
         AudioControl audio = new GameObject("Audio").AddComponent<AudioControl>();
         audio.booClip = new AudioClip { name = "boo" };
-        audio.thatsWhatSheSaidCilp = new AudioClip { name = "that's what she said" };
+        audio.thatsWhatSheSaidClip = new AudioClip { name = "that's what she said" };
         audio.effectSource = audio.gameObject.AddComponent<AudioSource>();
 
         gameLogic.speakers = new List<Speaker>();

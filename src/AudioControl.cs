@@ -3,7 +3,7 @@ using UnityEngine;
 public class AudioControl : MonoBehaviour
 {
     public AudioClip booClip;
-    public AudioClip thatsWhatSheSaidCilp;
+    public AudioClip thatsWhatSheSaidClip;
 
     public AudioSource effectSource;
     void Awake()
@@ -14,7 +14,7 @@ public class AudioControl : MonoBehaviour
     }
     public void PlayWin()
     {
-        effectSource.PlayOneShot(thatsWhatSheSaidCilp);
+        effectSource.PlayOneShot(thatsWhatSheSaidClip);
     }
     public void PlayBoo()
     {

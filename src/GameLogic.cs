@@ -21,14 +21,14 @@ public class GameLogic : MonoBehaviour
     [HideInInspector]
     public Conversation currentConversation;
     [HideInInspector]
-    public Environment currentEnvrionment;
+    public Environment currentEnvironment;
 
     public static int roundsPlayed = 0;
     /// <summary>
     /// Static fields survive scene reloads, so rounds and used conversations carry over until
     /// ResetSave.
     /// </summary>
-    public static List<Conversation> pervConvos = new List<Conversation>();
+    public static List<Conversation> prevConvos = new List<Conversation>();
 
     void Awake()
     {
@@ -41,9 +41,9 @@ public class GameLogic : MonoBehaviour
         for (int i = 0; i < 100; i++)
         {
             currentConversation = conversations[Random.Range(0, conversations.Count)];
-            if (!pervConvos.Contains(currentConversation))
+            if (!prevConvos.Contains(currentConversation))
             {
-                pervConvos.Add(currentConversation);
+                prevConvos.Add(currentConversation);
                 break;
             }
         }
@@ -54,7 +54,7 @@ public class GameLogic : MonoBehaviour
             if (env.type == currentConversation.environment)
             {
                 env.gameObject.SetActive(true);
-                currentEnvrionment = env;
+                currentEnvironment = env;
             }
             else
             {
@@ -83,11 +83,11 @@ public class GameLogic : MonoBehaviour
     }
     public void SetFingerGuns()
     {
-        foreach (Animator anim in currentEnvrionment.playerAnimators)
+        foreach (Animator anim in currentEnvironment.playerAnimators)
         {
             anim.ResetTrigger("return");
             anim.SetTrigger("boom");
-            StartCoroutine(ReturnToIdle(ClaculateWaitTime()));
+            StartCoroutine(ReturnToIdle(CalculateWaitTime()));
         }
     }
     IEnumerator ReturnToIdle(float waitTime)
@@ -97,13 +97,13 @@ public class GameLogic : MonoBehaviour
         Time.timeScale = 0f;
         yield return new WaitForSecondsRealtime(waitTime);
 
-        foreach (Animator anim in currentEnvrionment.playerAnimators)
+        foreach (Animator anim in currentEnvironment.playerAnimators)
         {
             anim.SetTrigger("returnToIdle");
         }
         Time.timeScale = 1;
     }
-    float ClaculateWaitTime()
+    float CalculateWaitTime()
     {
         // Time left to the next whole second since load, e.g. 3.3 s gives 0.7 s, so the freeze
         // ends on a second boundary.
@@ -114,7 +114,7 @@ public class GameLogic : MonoBehaviour
         // Clearing the statics is needed as well as PlayerPrefs, since they outlive the scene
         // reload.
         GameLogic.roundsPlayed = 0;
-        GameLogic.pervConvos = new List<Conversation>();
+        GameLogic.prevConvos = new List<Conversation>();
         // A reset during the finger-guns freeze ends its coroutine, so the freeze is lifted here.
         Time.timeScale = 1;
         PlayerPrefs.DeleteAll();

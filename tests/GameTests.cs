@@ -39,7 +39,7 @@ public class GameTests
     public void ARoundTypesAnUnusedConversationInItsOwnEnvironment()
     {
         Conversation conversation = The.gameLogic.currentConversation;
-        Assert.Equal(new[] { conversation }, GameLogic.pervConvos);
+        Assert.Equal(new[] { conversation }, GameLogic.prevConvos);
         Assert.Equal(conversation.environment, Assert.Single(Object.FindObjectsOfType<Environment>()).type);
         ConversationPiece first = conversation.conversationPieces[0];
         Speaker speaker = The.gameLogic.speakers[first.speakerID];
@@ -64,7 +64,7 @@ public class GameTests
         Assert.Equal("Big moves " + ann.playerName + "!", The.uiControler.winText.text);
         Assert.True(The.uiControler.winObject.activeSelf);
         Assert.Equal(The.gameLogic.GetRatingText(1), ann.playerScoreText.text);
-        Animator[] characters = The.gameLogic.currentEnvrionment.playerAnimators;
+        Animator[] characters = The.gameLogic.currentEnvironment.playerAnimators;
         Assert.All(characters, anim => Assert.Contains("boom", anim.triggers));
 
         PressAndStep(lou.playerKey);
@@ -100,7 +100,7 @@ public class GameTests
         Engine.Step(Frame);
         Assert.Equal(1, GameLogic.roundsPlayed);
         Assert.NotSame(first, The.gameLogic.currentConversation);
-        Assert.Equal(new[] { first, The.gameLogic.currentConversation }, GameLogic.pervConvos);
+        Assert.Equal(new[] { first, The.gameLogic.currentConversation }, GameLogic.prevConvos);
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class GameTests
         PressAndStep(KeyCode.R);
         Engine.Step(Frame);
         Assert.Equal(0, GameLogic.roundsPlayed);
-        Assert.Equal(new[] { The.gameLogic.currentConversation }, GameLogic.pervConvos);
+        Assert.Equal(new[] { The.gameLogic.currentConversation }, GameLogic.prevConvos);
         Assert.Equal(0, PlayerPrefs.GetInt(Players()[0].playerName));
         Assert.Equal(1, Time.timeScale);
 
