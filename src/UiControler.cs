@@ -40,7 +40,7 @@ public class UiControler : MonoBehaviour
     }
     public void TriggerLose(string playerName)
     {
-        winObject.gameObject.SetActive(false); ;
+        winObject.gameObject.SetActive(false);
         loseObject.gameObject.SetActive(true);
         loseAnimator.SetTrigger("start");
         waiting = true;
