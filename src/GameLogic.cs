@@ -107,7 +107,7 @@ public class GameLogic : MonoBehaviour
     {
         // Time left to the next whole second since load, e.g. 3.3 s gives 0.7 s, so the freeze
         // ends on a second boundary.
-        return 1 - (Time.timeSinceLevelLoad - (int)Time.timeSinceLevelLoad);
+        return Var.WAIT_TIME - (Time.timeSinceLevelLoad - (int)Time.timeSinceLevelLoad);
     }
     public void ResetSave()
     {
